@@ -54,6 +54,26 @@ public class PyroSpawner : MonoBehaviour
 
     private void Update()
     {
+        if (LayoutActive == null)
+        {
+            return;
+        }
+
+        if (Input.GetMouseButton(0))
+        {
+            _movingLayout = true;
+            UpdateLayoutScreenZone();
+            UpdateLayoutPosition();
+
+            if (layoutScreenZone == LayoutScreenZone.MoveZone)
+            {
+                CamController.Instance.Pivot.position += CamController.GetMovePos(MoveDirection) * _moveSpeed * Time.deltaTime;
+            }
+        }
+        else if (_movingLayout)
+        {
+            CancelMoving();
+        }
     }
 
     /// <summary>

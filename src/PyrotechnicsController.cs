@@ -83,7 +83,7 @@ public class PyrotechnicsController : MonoBehaviour
                 {
                     if (pyro.IsLayout)
                     {
-                       
+                        pyro.Install();
                     }
                 }
             }

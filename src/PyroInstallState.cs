@@ -1,0 +1,6 @@
+public enum PyroInstallState
+{
+    CanBeInstalled,
+    NotCanBeInstalled,
+    Installed
+}
