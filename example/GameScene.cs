@@ -292,7 +292,7 @@ public class GameScene
         Sound(confetti.gameObject, "confetti_pop");
         Child(confetti.gameObject, "stand");
         Child(confetti.gameObject, "cap");
-        confetti.zalp = Effect(Child(confetti.gameObject, "confetti", new Vector3(0, 1, 0)));
+        confetti.zalp = Effect(Child(confetti.gameObject, "confetti_shower", new Vector3(0, 1, 0)));
 
         var sparkler = Firework<BENGAL>("sparkler", 11, "sparkler_handle", "sparkler_wire", "sparkler_coating");
         Sound(sparkler.gameObject, "sizzle");

@@ -95,10 +95,12 @@ namespace UnityEngine
             Report.Line("effect plays:", this);
         }
 
+        /// <summary>Prints only when it was playing.</summary>
         public void Stop()
         {
+            if (isPlaying)
+                Report.Line("effect stops:", this);
             isPlaying = false;
-            Report.Line("effect stops:", this);
         }
 
         /// <summary>Writes through to its particle system, as Unity's module does.</summary>
@@ -134,8 +136,9 @@ namespace UnityEngine
 
         public void Stop()
         {
+            if (isPlaying)
+                Report.Line("sound stops from", this);
             isPlaying = false;
-            Report.Line("sound stops from", this);
         }
     }
 }

@@ -1,0 +1,115 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class LayoutTests
+{
+    static readonly Vector2 Edge = new Vector2(600, 100);
+
+    static Vector3 GroundUnder(Vector2 screen) =>
+        Physics.RaycastAll(Camera.main.ScreenPointToRay(screen)).First(h => h.transform.tag == "Polygon").point;
+
+    static Pyrotechnics StartLayout(GameScene scene)
+    {
+        Play.Press(scene, "layout");
+        return PyroSpawner.Instance.LayoutActive;
+    }
+
+    [Fact]
+    public void ALayoutIsPlacedOnFreeGroundAndRemovedOverAnotherFirework()
+    {
+        var spawned = Play.Pick(out var scene);
+        int installed = 0;
+        System.Action<Pyrotechnics> count = p => installed++;
+        Pyrotechnics.OnPyroInstalled += count;
+        try
+        {
+            var layout = StartLayout(scene);
+            Assert.True(layout.IsLayout);
+            Assert.Equal(PyroInstallState.NotCanBeInstalled, layout.InstallState);
+            Assert.Equal(Color.red, layout.GetComponent<Renderer>().material.color);
+
+            var release = new Vector2(450, 400);
+            Device.Drag(Edge, release);
+
+            Assert.Equal(1, installed);
+            Assert.False(layout.IsLayout);
+            Assert.Equal(PyroInstallState.Installed, layout.InstallState);
+            Assert.Equal(Color.white, layout.GetComponent<Renderer>().material.color);
+            Assert.Equal(GroundUnder(release), layout.transform.position);
+            Assert.Null(PyroSpawner.Instance.LayoutActive);
+            float yaw = Camera.main.transform.eulerAngles.y;
+            Device.Drag(new Vector2(200, 500), new Vector2(300, 500));
+            Assert.NotEqual(yaw, Camera.main.transform.eulerAngles.y);
+
+            var second = StartLayout(scene);
+            Device.Drag(Edge, Play.Centre);
+            Device.Wait(Device.Step);
+            Assert.True(second == null);
+            Assert.Equal(1, installed);
+            Assert.Equal(new[] { spawned.gameObject, layout.gameObject }, GameObject.FindGameObjectsWithTag("Pyro"));
+        }
+        finally
+        {
+            Pyrotechnics.OnPyroInstalled -= count;
+        }
+    }
+
+    [Fact]
+    public void TheViewScrollsOnlyAtAnEdgeReachedFromTheCentre()
+    {
+        Play.Pick(out var scene);
+        Vector3 start = Camera.main.transform.position;
+
+        StartLayout(scene);
+        Device.Drag(Edge, Edge + new Vector2(20, -20));
+        Assert.Equal(PyroSpawner.LayoutScreenZone.NoZone, PyroSpawner.Instance.layoutScreenZone);
+        Assert.Equal(start, Camera.main.transform.position);
+
+        StartLayout(scene);
+        Device.Drag(new Vector2(333, 300), new Vector2(650, 300));
+        Device.Wait(Device.Step);
+        Assert.Equal(PyroSpawner.LayoutScreenZone.MoveZone, PyroSpawner.Instance.layoutScreenZone);
+        Assert.Equal(new Vector2(1, 0), PyroSpawner.Instance.MoveDirection);
+        Assert.True(Camera.main.transform.position.x > start.x + 0.1f);
+    }
+
+    [Fact]
+    public void OnlyAFreeLayoutCanBeInstalled()
+    {
+        var spawned = Play.Pick(out var scene);
+        int installed = 0;
+        System.Action<Pyrotechnics> count = p => installed++;
+        Pyrotechnics.OnPyroInstalled += count;
+        try
+        {
+            spawned.Install();
+            var layout = StartLayout(scene);
+            layout.Install();
+            Assert.True(layout.IsLayout);
+            Assert.Equal(0, installed);
+
+            layout.UpdateInstallState(PyroInstallState.CanBeInstalled);
+            layout.Install();
+            Assert.False(layout.IsLayout);
+            Assert.Equal(1, installed);
+        }
+        finally
+        {
+            Pyrotechnics.OnPyroInstalled -= count;
+        }
+    }
+
+    [Fact]
+    public void ALayoutButtonThatIsNotInteractableStaysSilent()
+    {
+        Play.Pick(out var scene);
+        scene.Buttons["layout"].GetComponent<Selectable>().interactable = false;
+
+        Assert.Null(StartLayout(scene));
+
+        scene.Buttons["layout"].GetComponent<Selectable>().interactable = true;
+        Assert.NotNull(StartLayout(scene));
+    }
+}
