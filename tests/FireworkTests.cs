@@ -63,7 +63,7 @@ public class FireworkTests
         var pyro = Play.Light(4, out _);
         var shells = new List<Transform>();
         var starts = new List<Vector3>();
-        var charges = new List<string>();
+        var charges = new string[9];
         var seen = new HashSet<Transform>();
         for (int f = 0; f < 30 * 14; f++)
         {
@@ -75,7 +75,7 @@ public class FireworkTests
                     starts.Add(c.localPosition);
                 }
                 else if (c.name.StartsWith("charge_"))
-                    charges.Add(c.name);
+                    charges[shells.FindIndex(s => s != null && s.position == c.position)] = c.name;
         }
 
         float[] xs = { -0.3f, 0, 0.3f, 0.3f, 0, -0.3f, -0.3f, 0, 0.3f };

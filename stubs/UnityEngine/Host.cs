@@ -90,8 +90,9 @@ namespace UnityEngine
         /// <summary>The touches of the next frame.</summary>
         public static void SetTouches(params Touch[] touches) => Input.touches = touches;
 
-        /// <summary>The mouse of the next frame: where it is and whether the left button is held.</summary>
-        public static void SetMouse(Vector2 position, bool held) => Input.SetMouse(position, held);
+        /// <summary>The mouse of the next frame: where it is, whether the left button is held, the scroll, LeftControl.</summary>
+        public static void SetMouse(Vector2 position, bool held, Vector2 scroll = default, bool leftControl = false) =>
+            Input.SetMouse(position, held, scroll, leftControl);
 
         internal static IEnumerable<GameObject> Live()
         {

@@ -47,24 +47,26 @@ namespace UnityEngine
     public static class Input
     {
         internal static Touch[] touches = new Touch[0];
-        static Vector2 _hostMouse;
-        static bool _hostHeld, _held, _down, _up;
+        static Vector2 _hostMouse, _scroll;
+        static bool _hostHeld, _held, _down, _up, _leftControl;
 
         /// <summary>When set, the first touch also drives the mouse.</summary>
         public static bool simulateMouseWithTouches { get; set; }
         public static Vector3 mousePosition { get; private set; }
-        public static Vector2 mouseScrollDelta => Vector2.zero;
+        public static Vector2 mouseScrollDelta => _scroll;
         public static int touchCount => touches.Length;
         public static Touch GetTouch(int index) => touches[index];
         public static bool GetMouseButton(int button) => button == 0 && _held;
         public static bool GetMouseButtonDown(int button) => button == 0 && _down;
         public static bool GetMouseButtonUp(int button) => button == 0 && _up;
-        public static bool GetKey(KeyCode key) => false;
+        public static bool GetKey(KeyCode key) => key == KeyCode.LeftControl && _leftControl;
 
-        internal static void SetMouse(Vector2 position, bool held)
+        internal static void SetMouse(Vector2 position, bool held, Vector2 scroll, bool leftControl)
         {
             _hostMouse = position;
             _hostHeld = held;
+            _scroll = scroll;
+            _leftControl = leftControl;
         }
 
         internal static void BeginFrame()
@@ -86,7 +88,8 @@ namespace UnityEngine
         internal static void EndFrame()
         {
             touches = new Touch[0];
-            _hostHeld = false;
+            _hostHeld = _leftControl = false;
+            _scroll = Vector2.zero;
         }
 
         internal static void Reset()
