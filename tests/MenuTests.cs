@@ -43,6 +43,7 @@ public class MenuTests
     public void SelectedButtonHighlightsTheSelectionAndSpawnsItAgain()
     {
         var pyro = Play.Pick(out var scene, 2);
+        Play.Press(scene, "view");
 
         Play.Press(scene, "selected");
 
@@ -51,6 +52,8 @@ public class MenuTests
         Assert.Same(pyro.Sprite, Play.Get<UnityEngine.UI.Image>(UIController.Instance, "img_selectedPyro").sprite);
         Assert.Equal(2, GameObject.FindGameObjectsWithTag("Pyro").Length);
         Assert.NotSame(pyro, PyrotechnicsController.Instance.SpawnedPyro);
+        Assert.Equal(CameraMode.Object, CamController.Instance.Mode);
+        Assert.True(scene.Buttons["view"].activeSelf);
     }
 
     [Fact]
