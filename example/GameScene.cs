@@ -27,20 +27,20 @@ public class GameScene
         return scene;
     }
 
-    /// <summary>Sets a field, private ones too, as the inspector does.</summary>
-    public static void Set(object target, string field, object value)
+    /// <summary>A field of the type or its bases, private and static ones too.</summary>
+    public static FieldInfo Field(System.Type type, string name)
     {
-        for (var t = target.GetType(); t != null; t = t.BaseType)
+        for (; type != null; type = type.BaseType)
         {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            FieldInfo f = type.GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
             if (f != null)
-            {
-                f.SetValue(target, value);
-                return;
-            }
+                return f;
         }
-        throw new System.MissingFieldException(target.GetType().Name, field);
+        throw new System.MissingFieldException(name);
     }
+
+    /// <summary>Sets a field, private ones too, as the inspector does.</summary>
+    public static void Set(object target, string field, object value) => Field(target.GetType(), field).SetValue(target, value);
 
     static GameObject Child(GameObject parent, string name, Vector3 localPosition = default)
     {

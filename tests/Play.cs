@@ -45,20 +45,9 @@ public static class Play
 
     public static fitil Fuse(Component pyro) => pyro.transform.Find("FIT").GetComponent<fitil>();
 
-    static FieldInfo Field(Type type, string name)
-    {
-        for (; type != null; type = type.BaseType)
-        {
-            FieldInfo f = type.GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null)
-                return f;
-        }
-        throw new MissingFieldException(name);
-    }
+    public static T Get<T>(object target, string field) => (T)GameScene.Field(target.GetType(), field).GetValue(target);
 
-    public static T Get<T>(object target, string field) => (T)Field(target.GetType(), field).GetValue(target);
-
-    public static void SetStatic(Type type, string field, object value) => Field(type, field).SetValue(null, value);
+    public static void SetStatic(Type type, string field, object value) => GameScene.Field(type, field).SetValue(null, value);
 
     public static object Call(object target, string method, params object[] args) =>
         (target as Type ?? target.GetType()).GetMethod(method, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)

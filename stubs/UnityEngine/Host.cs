@@ -331,21 +331,25 @@ namespace UnityEngine
                     if (colliders[i].gameObject != colliders[j].gameObject && colliders[i].Overlaps(colliders[j]))
                         now.Add((colliders[i], colliders[j]));
             foreach (var (a, b) in now)
+            {
                 Message(a, b, "OnTriggerStay");
+                Message(b, a, "OnTriggerStay");
+            }
             foreach (var (a, b) in _overlaps)
                 if (!now.Contains((a, b)) && a.Alive && b.Alive)
+                {
                     Message(a, b, "OnTriggerExit");
+                    Message(b, a, "OnTriggerExit");
+                }
             _overlaps = now;
         }
 
-        static void Message(Collider a, Collider b, string message)
+        /// <summary>The message, with the other collider, to the running behaviours on the receiver's object.</summary>
+        static void Message(Collider receiver, Collider other, string message)
         {
-            foreach (Component c in a.gameObject.components.ToArray())
+            foreach (Component c in receiver.gameObject.components.ToArray())
                 if (c is MonoBehaviour mb && Runs(mb))
-                    Call(mb, message, b);
-            foreach (Component c in b.gameObject.components.ToArray())
-                if (c is MonoBehaviour mb && Runs(mb))
-                    Call(mb, message, a);
+                    Call(mb, message, other);
         }
     }
 }
