@@ -155,8 +155,8 @@ public class GameScene
 
     /// <summary>
     /// A firework prefab: Pyrotechnics, a renderer, a box collider tagged Pyro standing on the
-    /// ground, and its script. The grid's page order (1, 3, 5, 2, 4, 6, then 7, 9, 11 on the second
-    /// page) skips ids that no prefab has, so the nine ids are chosen to fill it.
+    /// ground, and its script. The grid's page order is 1, 3, 5, 2, 4, 6, then 7, 8, 9 on the
+    /// second page.
     /// </summary>
     T Firework<T>(string name, int id, params string[] materials) where T : MonoBehaviour, new()
     {
@@ -288,13 +288,13 @@ public class GameScene
         Parts(volley.gameObject);
         volley.zalp = Effect(Child(volley.gameObject, "volley", new Vector3(0, 1, 0)));
 
-        var confetti = Firework<CONFETI>("confetti", 9);
+        var confetti = Firework<CONFETI>("confetti", 8);
         Sound(confetti.gameObject, "confetti_pop");
         Child(confetti.gameObject, "stand");
         Child(confetti.gameObject, "cap");
         confetti.zalp = Effect(Child(confetti.gameObject, "confetti_shower", new Vector3(0, 1, 0)));
 
-        var sparkler = Firework<BENGAL>("sparkler", 11, "sparkler_handle", "sparkler_wire", "sparkler_coating");
+        var sparkler = Firework<BENGAL>("sparkler", 9, "sparkler_handle", "sparkler_wire", "sparkler_coating");
         Sound(sparkler.gameObject, "sizzle");
         sparkler.fire = Effect(Child(sparkler.gameObject, "sparkler_fire", new Vector3(0, 1, 0)));
     }

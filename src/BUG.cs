@@ -77,6 +77,9 @@ public class BUG : MonoBehaviour
                 transform.Rotate(0, speed * Time.deltaTime, 0); //Крутим ракетку если горим
                 if (start == false)
                 {
+                    // The drift starts from where the spinner stands when it catches.
+                    posx2 = transform.position.x;
+                    posz2 = transform.position.z;
                     Destroy(transform.GetChild(0).gameObject); //Удаляем хрегнь под пламенем
 
                     fire.Play(); //Запуск пламени

@@ -268,7 +268,7 @@ public class CamController : MonoBehaviour
         
         Vector3 pos = (correctedLastPos - correctedCentr).normalized * ViewModLastDistance;
         Debug.Log("correctedCentr: " + correctedCentr + "; correctedLastPos: " + correctedLastPos + "; pos: " + pos);
-        return new Vector3(pos.x, _viewModeStartPosBehindTarget.y, pos.z);
+        return new Vector3(correctedCentr.x + pos.x, _viewModeStartPosBehindTarget.y, correctedCentr.z + pos.z);
     }
 
     private Vector3 GetObjModePos()
@@ -276,7 +276,7 @@ public class CamController : MonoBehaviour
         Vector3 correctedCenter = new Vector3(_viewCentr.x, _objectModeLastPos.y, _viewCentr.z);
         Vector3 pos = (new Vector3(_viewModLastPos.x, _objectModeLastPos.y, _viewModLastPos.z) - correctedCenter).normalized * ObjModLastDistance;
         
-        return new Vector3(pos.x, _objectModeLastPos.y, pos.z);
+        return new Vector3(correctedCenter.x + pos.x, _objectModeLastPos.y, correctedCenter.z + pos.z);
     }
 
     /// <summary>
@@ -471,9 +471,9 @@ public class CamController : MonoBehaviour
             case CameraMode.View:
                 Pivot.RotateAround(_viewCentr, axisY, angles.x);
 
-                ClampAngle(Pivot.localEulerAngles.x - angles.y, ViewModeAngleMin_x, ViewModeAngleMax_x);
+                float newAngle = ClampAngle(Pivot.localEulerAngles.x - angles.y, ViewModeAngleMin_x, ViewModeAngleMax_x);
 
-                Pivot.RotateAround(Camera.transform.position, Pivot.right, -angles.y);
+                Pivot.RotateAround(Camera.transform.position, Pivot.right, newAngle - Pivot.localEulerAngles.x);
                 break;
         }
     }

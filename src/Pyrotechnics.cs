@@ -116,8 +116,10 @@ public class Pyrotechnics : MonoBehaviour, IPointerClickHandler
 
         var r = GetComponent<Renderer>();
         // Clones the material so the tint affects only this object; each state change makes a new
-        // copy.
-        r.material = new Material(r.material);
+        // copy and destroys the one it replaces.
+        Material oldMaterial = r.material;
+        r.material = new Material(oldMaterial);
+        Destroy(oldMaterial);
         switch (InstallState)
         {
             case PyroInstallState.CanBeInstalled:
@@ -172,7 +174,13 @@ public class Pyrotechnics : MonoBehaviour, IPointerClickHandler
 
     private void OnDestroy()
     {
-        // Removing any firework destroys every object tagged Exp in the scene, not only its own.
+        // Removing a placed firework destroys every object tagged Exp in the scene. A discarded
+        // layout has burst nothing, so it leaves the other fireworks' effects.
+        if (IsLayout)
+        {
+            return;
+        }
+
         foreach (var pyr in GameObject.FindGameObjectsWithTag("Exp"))
         {
             Destroy(pyr);

@@ -187,6 +187,7 @@ public class TouchHandler : MonoBehaviour
 
                         _mouseLeftLastTime = Time.time;
 
+                        _mouseLeftStartPosition = touch.position;
 
                         // A double tap also requires the tap's deltaPosition to be within
                         // _doubleClickMaxDistance. The subclass hook runs before the static event.
@@ -262,6 +263,7 @@ public class TouchHandler : MonoBehaviour
                                 _swapLastDistance = curDistance;
 
                             float swapDeltaDistance = curDistance - _swapLastDistance;
+                            _swapLastDistance = curDistance;
 
                             if (Mathf.Abs(swapDeltaDistance) > 0)
                                 OnSwap(curTouches, swapDeltaDistance);

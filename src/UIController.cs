@@ -38,7 +38,7 @@ public class UIController : MonoBehaviour
         Instance = this;
         PointerHandler.OnDown += CheckPointerDown;
         // Every new spawn switches the camera back to object mode.
-        PyroSpawner.OnSpawnNewPyroObject += (Pyrotechnics p) => SetCamObjectMode();
+        PyroSpawner.OnSpawnNewPyroObject += OnSpawnNewPyroObject;
     }
 
     private void OnDestroy()
@@ -47,6 +47,12 @@ public class UIController : MonoBehaviour
             Instance = null;
 
         PointerHandler.OnDown -= CheckPointerDown;
+        PyroSpawner.OnSpawnNewPyroObject -= OnSpawnNewPyroObject;
+    }
+
+    private void OnSpawnNewPyroObject(Pyrotechnics p)
+    {
+        SetCamObjectMode();
     }
 
     private void Start()
@@ -69,7 +75,8 @@ public class UIController : MonoBehaviour
 
     /// <summary>
     /// Maps a 1-based slot to a prefab Id within pages of rows×columns slots. Example with 3×2:
-    /// slots 1–6 give Ids 1,3,5,2,4,6, and slots 7–12 give the same pattern plus 6.
+    /// slots 1–6 give Ids 1,3,5,2,4,6, and slots 7–12 give the same pattern plus 6. With 8
+    /// prefabs the last page is not full, and slots 7 and 8 give Ids 7 and 8.
     /// </summary>
     private int GetPyroIdByPosInList(int pos, int count)
     {
@@ -77,6 +84,10 @@ public class UIController : MonoBehaviour
         int n = count / c;
         if (count % c != 0)
             n++;
+
+        // A last page that is not full keeps the slot order, so every Id up to count gets a slot.
+        if (count % c != 0 && pos > c * (n - 1))
+            return pos;
 
         int n_idx = pos / c;
         int pos_idx;

@@ -108,7 +108,7 @@ public class rocket : MonoBehaviour
                 // degrees per frame.
                 angle = (0.1f - Mathf.PingPong(Time.time, 0.2f)) * 12;
                 transform.Translate(0, speed * Time.deltaTime, 0);
-                transform.Rotate(angle + anglex * Time.deltaTime, 0, angle + anglex * Time.deltaTime);
+                transform.Rotate(angle + anglex * Time.deltaTime, 0, angle + anglez * Time.deltaTime);
             }
             if (LifeTime <= 0 && !stop)
             {

@@ -29,6 +29,10 @@ public class CameraTests
     {
         var pyro = Play.Pick(out _);
 
+        // The first moved frame sets the baseline, so 54 of the 60 pixels count.
+        Device.Pinch(200, 260);
+        Assert.Equal(pyro.StartDistance - 54 * 0.05f * pyro.ZoomSpeed, Play.Distance(Cam.position, pyro.transform.position), 2);
+
         Device.Pinch(200, 400);
         Assert.Equal(pyro.MinDistance, Play.Distance(Cam.position, pyro.transform.position), 2);
 
@@ -39,7 +43,7 @@ public class CameraTests
     [Fact]
     public void ModeButtonsSwapAndEachModeKeepsItsPose()
     {
-        var pyro = Play.Pick(out var scene);
+        var pyro = Play.Pick(out var scene, 1, new Vector3(20, 0, 10));
         Vector3 objectPos = Cam.position;
 
         Play.Press(scene, "view");
@@ -47,7 +51,7 @@ public class CameraTests
         Assert.True(scene.Buttons["object"].activeSelf);
         Assert.False(scene.Buttons["view"].activeSelf);
         Assert.Equal(pyro.ViewPos.y, Cam.position.y, 3);
-        Assert.Equal(pyro.ViewPos.z, new Vector2(Cam.position.x, Cam.position.z).magnitude, 1);
+        Assert.Equal(pyro.ViewPos.z, new Vector2(Cam.position.x - 20, Cam.position.z - 10).magnitude, 1);
 
         Play.Press(scene, "object");
         Assert.Equal(CameraMode.Object, CamController.Instance.Mode);
@@ -110,9 +114,9 @@ public class CameraTests
         Assert.Equal(pyro.MinDistance, Play.Distance(Cam.position, pyro.transform.position), 2);
 
         Play.Press(scene, "view");
-        Device.Pinch(100, 600);
+        Device.Pinch(100, 900);
         Assert.Equal(pyro.ZoomMin, Play.Get<float>(cam, "_currentZoomDistance"));
-        Device.Pinch(600, 100);
+        Device.Pinch(900, 100);
         Assert.Equal(pyro.ZoomMax, Play.Get<float>(cam, "_currentZoomDistance"));
     }
 

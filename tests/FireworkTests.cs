@@ -150,7 +150,15 @@ public class FireworkTests
     [Fact]
     public void TheSpinnerSpinsDriftsAndBursts()
     {
-        var pyro = Play.Light(3, out _);
+        // A second spinner, placed by a layout away from the origin, is the one lit.
+        Play.Pick(out var scene, 3);
+        Play.Press(scene, "layout");
+        var pyro = PyroSpawner.Instance.LayoutActive;
+        var spot = new Vector2(450, 400);
+        Device.Drag(new Vector2(600, 100), spot);
+        Vector3 placed = pyro.transform.position;
+        Device.Tap(spot);
+        Assert.True(pyro.activ);
         var audio = Sound(pyro, 1);
         Play.Until(() => Play.Fuse(pyro).fit_stop);
         Device.Wait(2 * Device.Step);
@@ -162,6 +170,8 @@ public class FireworkTests
         Device.Wait(2);
         Assert.NotEqual(yaw, pyro.transform.eulerAngles.y);
         Assert.True(pyro.transform.position.y > 0.5f);
+        // Half a second of drift at up to 5 a second on each axis.
+        Assert.True(Play.Distance(new Vector3(pyro.transform.position.x, 0, pyro.transform.position.z), placed) < 5);
 
         Play.Until(() => audio.clip.name == "pop", 1.5f);
         Assert.True(Effect(pyro, "spinner_burst").isPlaying);

@@ -39,6 +39,8 @@ public class LayoutTests
             Assert.Equal(Color.white, layout.GetComponent<Renderer>().material.color);
             Assert.Equal(GroundUnder(release), layout.transform.position);
             Assert.Null(PyroSpawner.Instance.LayoutActive);
+            Device.Tap(release);
+            Play.Until(() => GameObject.FindGameObjectsWithTag("Exp").Length > 0);
             float yaw = Camera.main.transform.eulerAngles.y;
             Device.Drag(new Vector2(200, 500), new Vector2(300, 500));
             Assert.NotEqual(yaw, Camera.main.transform.eulerAngles.y);
@@ -49,6 +51,8 @@ public class LayoutTests
             Assert.True(second == null);
             Assert.Equal(1, installed);
             Assert.Equal(new[] { spawned.gameObject, layout.gameObject }, GameObject.FindGameObjectsWithTag("Pyro"));
+            // Removing the layout leaves the placed rocket's burst.
+            Assert.NotEmpty(GameObject.FindGameObjectsWithTag("Exp"));
         }
         finally
         {

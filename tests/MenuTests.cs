@@ -12,7 +12,7 @@ public class MenuTests
     {
         var scene = GameScene.Load();
 
-        Assert.Equal(new[] { 1, 3, 5, 2, 4, 6, 7, 9, 11 }, Enumerable.Range(0, scene.Grid.transform.childCount).Select(i => Element(scene, i).Id));
+        Assert.Equal(new[] { 1, 3, 5, 2, 4, 6, 7, 8, 9 }, Enumerable.Range(0, scene.Grid.transform.childCount).Select(i => Element(scene, i).Id));
         Assert.Same(scene.Prefabs[2].Sprite, Element(scene, 1).Image_icon.sprite);
         Assert.True(scene.Buttons["exit"].activeInHierarchy);
         Assert.False(scene.Buttons["back"].activeInHierarchy);
@@ -23,7 +23,12 @@ public class MenuTests
     [Fact]
     public void PickingSpawnsTheFireworkAtTheSpawnPointAndEntersTheGame()
     {
+        Play.Pick(out var earlier);
+        Play.Press(earlier, "view");
         var pyro = Play.Pick(out var scene, 4);
+        // The earlier scene's controller went with it and no longer answers spawns.
+        Assert.False(earlier.Buttons["view"].activeSelf);
+
 
         Assert.Equal(2, pyro.Id);
         Assert.Equal(PyrotechnicsController.Instance.SpawnPoint, pyro.transform.position);

@@ -8,10 +8,11 @@ public static class Play
 {
     public static readonly Vector2 Centre = new Vector2(333, 562);
 
-    /// <summary>Loads the scene and picks the Nth element of the menu grid.</summary>
-    public static Pyrotechnics Pick(out GameScene scene, int n = 1)
+    /// <summary>Loads the scene, with the spawn point given, and picks the Nth element of the menu grid.</summary>
+    public static Pyrotechnics Pick(out GameScene scene, int n = 1, Vector3 spawnPoint = default)
     {
         scene = GameScene.Load();
+        GameScene.Set(PyrotechnicsController.Instance, "_spawnPoint", spawnPoint);
         Assert.True(Host.Press(scene.Grid.transform.GetChild(n - 1).gameObject));
         Device.Wait(Device.Step);
         return PyrotechnicsController.Instance.SpawnedPyro;
