@@ -152,10 +152,9 @@ public class FireworkTests
     {
         // A second spinner, placed by a layout away from the origin, is the one lit.
         Play.Pick(out var scene, 3);
-        Play.Press(scene, "layout");
-        var pyro = PyroSpawner.Instance.LayoutActive;
+        var pyro = Play.StartLayout(scene);
         var spot = new Vector2(450, 400);
-        Device.Drag(new Vector2(600, 100), spot);
+        Device.Drag(Play.Edge, spot);
         Vector3 placed = pyro.transform.position;
         Device.Tap(spot);
         Assert.True(pyro.activ);

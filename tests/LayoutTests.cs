@@ -5,16 +5,8 @@ using Xunit;
 
 public class LayoutTests
 {
-    static readonly Vector2 Edge = new Vector2(600, 100);
-
     static Vector3 GroundUnder(Vector2 screen) =>
         Physics.RaycastAll(Camera.main.ScreenPointToRay(screen)).First(h => h.transform.tag == "Polygon").point;
-
-    static Pyrotechnics StartLayout(GameScene scene)
-    {
-        Play.Press(scene, "layout");
-        return PyroSpawner.Instance.LayoutActive;
-    }
 
     [Fact]
     public void ALayoutIsPlacedOnFreeGroundAndRemovedOverAnotherFirework()
@@ -25,13 +17,13 @@ public class LayoutTests
         Pyrotechnics.OnPyroInstalled += count;
         try
         {
-            var layout = StartLayout(scene);
+            var layout = Play.StartLayout(scene);
             Assert.True(layout.IsLayout);
             Assert.Equal(PyroInstallState.NotCanBeInstalled, layout.InstallState);
             Assert.Equal(Color.red, layout.GetComponent<Renderer>().material.color);
 
             var release = new Vector2(450, 400);
-            Device.Drag(Edge, release);
+            Device.Drag(Play.Edge, release);
 
             Assert.Equal(1, installed);
             Assert.False(layout.IsLayout);
@@ -45,8 +37,8 @@ public class LayoutTests
             Device.Drag(new Vector2(200, 500), new Vector2(300, 500));
             Assert.NotEqual(yaw, Camera.main.transform.eulerAngles.y);
 
-            var second = StartLayout(scene);
-            Device.Drag(Edge, Play.Centre);
+            var second = Play.StartLayout(scene);
+            Device.Drag(Play.Edge, Play.Centre);
             Device.Wait(Device.Step);
             Assert.True(second == null);
             Assert.Equal(1, installed);
@@ -66,12 +58,12 @@ public class LayoutTests
         Play.Pick(out var scene);
         Vector3 start = Camera.main.transform.position;
 
-        StartLayout(scene);
-        Device.Drag(Edge, Edge + new Vector2(20, -20));
+        Play.StartLayout(scene);
+        Device.Drag(Play.Edge, Play.Edge + new Vector2(20, -20));
         Assert.Equal(PyroSpawner.LayoutScreenZone.NoZone, PyroSpawner.Instance.layoutScreenZone);
         Assert.Equal(start, Camera.main.transform.position);
 
-        StartLayout(scene);
+        Play.StartLayout(scene);
         Device.Drag(new Vector2(333, 300), new Vector2(650, 300));
         Device.Wait(Device.Step);
         Assert.Equal(PyroSpawner.LayoutScreenZone.MoveZone, PyroSpawner.Instance.layoutScreenZone);
@@ -89,7 +81,7 @@ public class LayoutTests
         try
         {
             spawned.Install();
-            var layout = StartLayout(scene);
+            var layout = Play.StartLayout(scene);
             layout.Install();
             Assert.True(layout.IsLayout);
             Assert.Equal(0, installed);
@@ -111,9 +103,9 @@ public class LayoutTests
         Play.Pick(out var scene);
         scene.Buttons["layout"].GetComponent<Selectable>().interactable = false;
 
-        Assert.Null(StartLayout(scene));
+        Assert.Null(Play.StartLayout(scene));
 
         scene.Buttons["layout"].GetComponent<Selectable>().interactable = true;
-        Assert.NotNull(StartLayout(scene));
+        Assert.NotNull(Play.StartLayout(scene));
     }
 }

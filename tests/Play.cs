@@ -7,6 +7,7 @@ using Xunit;
 public static class Play
 {
     public static readonly Vector2 Centre = new Vector2(333, 562);
+    public static readonly Vector2 Edge = new Vector2(600, 100);
 
     /// <summary>Loads the scene, with the spawn point given, and picks the Nth element of the menu grid.</summary>
     public static Pyrotechnics Pick(out GameScene scene, int n = 1, Vector3 spawnPoint = default)
@@ -25,6 +26,13 @@ public static class Play
         Device.Tap(Centre);
         Assert.True(pyro.activ);
         return pyro;
+    }
+
+    /// <summary>Presses the layout button and returns the preview it made, if any.</summary>
+    public static Pyrotechnics StartLayout(GameScene scene)
+    {
+        Press(scene, "layout");
+        return PyroSpawner.Instance.LayoutActive;
     }
 
     /// <summary>Runs frames until the condition holds; fails after max seconds.</summary>
