@@ -34,7 +34,7 @@ public class BUG : MonoBehaviour
     {
         wait = Random.Range(2.75f, 3f);
         angley = Random.Range(-60f, 60f);
-        transform.Rotate(0, (float)angley, 0);
+        transform.Rotate(0, angley, 0);
 
         posx = Random.Range(-5f, 5f);
         posz = Random.Range(-5f, 5f);

@@ -125,10 +125,10 @@ public class PyrotechnicsController : MonoBehaviour
         camController.ResetCamPos();
         camController.SetZoomDistance(SpawnedPyro.StartDistance, SpawnedPyro.MinDistance);
         camController.SetStartAngle();
-        CamContr.GetComponent<CamController>()._viewModeStartPosBehindTarget = SpawnedPyro.GetComponent<Pyrotechnics>().ViewPos;
-        CamContr.GetComponent<CamController>()._viewModeZoomDistanceMin = SpawnedPyro.GetComponent<Pyrotechnics>().ZoomMin;
-        CamContr.GetComponent<CamController>()._viewModeZoomDistanceMax = SpawnedPyro.GetComponent<Pyrotechnics>().ZoomMax;
-        Quad.SetActive(SpawnedPyro.GetComponent<Pyrotechnics>().QuadActv);
+        CamContr.GetComponent<CamController>()._viewModeStartPosBehindTarget = SpawnedPyro.ViewPos;
+        CamContr.GetComponent<CamController>()._viewModeZoomDistanceMin = SpawnedPyro.ZoomMin;
+        CamContr.GetComponent<CamController>()._viewModeZoomDistanceMax = SpawnedPyro.ZoomMax;
+        Quad.SetActive(SpawnedPyro.QuadActv);
     }
 
     /// <summary>

@@ -58,7 +58,7 @@ public class rocket : MonoBehaviour
     {
         fire2 = Instantiate(fire, gameObject.transform);
         fire2.transform.localPosition = pos;
-        var f = fire2.GetComponent<ParticleSystem>().main;
+        var f = fire2.main;
         f.startColor = new ParticleSystem.MinMaxGradient(FIRE_COLOR);
         // The flame prefab must have a child ParticleSystem; both get the same colour gradient.
         var f2 = fire2.transform.GetChild(0).GetComponent<ParticleSystem>().main;
