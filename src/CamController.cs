@@ -23,8 +23,7 @@ public class CamController : MonoBehaviour
         {
             if (_pivot == null)
             {
-                GameObject pivotGo = new GameObject();
-                _pivot = pivotGo.transform;
+                _pivot = new GameObject().transform;
             }
 
             return _pivot;
@@ -58,8 +57,7 @@ public class CamController : MonoBehaviour
         Vector3 forward = Camera.transform.forward * y;
         Vector3 right = Camera.transform.right * x;
         
-        Vector3 movePos = new Vector3(forward.x + right.x, 0, forward.z + right.z);
-        return movePos;
+        return new Vector3(forward.x + right.x, 0, forward.z + right.z);
     }
     
     public static Vector3 GetMovePos(Vector2 move)
@@ -67,8 +65,7 @@ public class CamController : MonoBehaviour
         Vector3 forward = Camera.transform.forward * move.y;
         Vector3 right = Camera.transform.right * move.x;
         
-        Vector3 movePos = new Vector3(forward.x + right.x, 0, forward.z + right.z);
-        return movePos;
+        return new Vector3(forward.x + right.x, 0, forward.z + right.z);
     }
 
     /// <summary>

@@ -38,8 +38,6 @@ public class CamTouchHandler : TouchHandler
     {
         if (MainController.state != GameState.InGame || PyroSpawner.Instance.LayoutActive != null)
             return;
-
-        var mode = CamController.Instance.Mode;
     }
 
     /// <summary>
@@ -93,8 +91,6 @@ public class CamTouchHandler : TouchHandler
 
         if (MainController.state != GameState.InGame || PyroSpawner.Instance.LayoutActive != null)
             return;
-
-        var mode = CamController.Instance.Mode;
     }
 
     protected override void OnMouseScroll()

@@ -157,10 +157,8 @@ public class PyroSpawner : MonoBehaviour
 
     public Pyrotechnics CreateLayout(Pyrotechnics pref)
     {
-        Vector3 spawnPos = Vector3.zero;
-
         var instance = Instantiate(pref.gameObject);
-        instance.transform.position = spawnPos;
+        instance.transform.position = Vector3.zero;
         Pyrotechnics pyro = instance.GetComponent<Pyrotechnics>();
 
         // Layout mode is set before the state so install-state listeners already see it as a
@@ -173,9 +171,7 @@ public class PyroSpawner : MonoBehaviour
 
     public Pyrotechnics CreateObject(Pyrotechnics pref, Vector3 pos)
     {
-        Vector3 spawnPos = pos;
-
-        var instance = Instantiate(pref.gameObject, spawnPos, Quaternion.identity);
+        var instance = Instantiate(pref.gameObject, pos, Quaternion.identity);
         Pyrotechnics pyro = instance.GetComponent<Pyrotechnics>();
 
         pyro.SetIsLayout(false);

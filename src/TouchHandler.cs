@@ -168,9 +168,7 @@ public class TouchHandler : MonoBehaviour
         #region TOUCH CONTROL
         else if (Input.touchCount > 0)
         {
-            var touchCount = Input.touchCount;
-
-            switch (touchCount)
+            switch (Input.touchCount)
             {
                 case 1:
                     Touch touch = Input.GetTouch(0);

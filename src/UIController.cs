@@ -183,9 +183,7 @@ public class UIController : MonoBehaviour
 
     private void CheckPointerDown(PointerHandler pointer)
     {
-        int id = pointer.ObjectId;
-
-        switch (id)
+        switch (pointer.ObjectId)
         {
             // ObjectId 1 is the layout button; all other ids are ignored.
             case _layoutButtonId:
