@@ -96,8 +96,8 @@ public class BUG : MonoBehaviour
             }
             if (wait <= 0 && stop == false)  //Если заполнили таймер даем звук и эффекты краша, этот краш случается только если призошел полет (в коде)
             {
-                Instantiate(boom, transform.position, Quaternion.Euler(0, 0, 0)).Play(); 
-                Instantiate(smoke, transform.position, Quaternion.Euler(0, 0, 0)).Play();
+                Instantiate(boom, transform.position, Quaternion.identity).Play(); 
+                Instantiate(smoke, transform.position, Quaternion.identity).Play();
 
                 fire.Stop();
 

@@ -22,7 +22,7 @@ public class CONFETI : MonoBehaviour
         angley = Random.Range(-30, 30);
         anglez = Random.Range(-3.0f, 3.0f);
         transform.Rotate(anglex, angley, anglez);
-        transform.GetChild(0).eulerAngles = new Vector3(0, 0, 0);
+        transform.GetChild(0).eulerAngles = Vector3.zero;
     }
 
     // Update is called once per frame

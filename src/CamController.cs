@@ -156,8 +156,8 @@ public class CamController : MonoBehaviour
     private float _viewModLastDistance;
     private float _objModLastDistance;
     
-    private Vector3 axisY = new Vector3(0, 1, 0);
-    [SerializeField] private Vector3 axisX = new Vector3(1, 0, 0);
+    private Vector3 axisY = Vector3.up;
+    [SerializeField] private Vector3 axisX = Vector3.right;
     
     #region ObjectMode
 

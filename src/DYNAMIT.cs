@@ -32,7 +32,7 @@ public class DYNAMIT : MonoBehaviour
         angley = Random.Range(-30f, 30f);
         anglez = Random.Range(-3.0f, 3.0f);
         transform.Rotate(anglex, angley, anglez);
-        transform.GetChild(0).eulerAngles = new Vector3(0, 0, 0);
+        transform.GetChild(0).eulerAngles = Vector3.zero;
 
         boomd2 = Instantiate(boom_part, new Vector3(0, 0.35f, 0), Quaternion.identity);
         boomd3 = Instantiate(boom_part2, new Vector3(0, 0.35f, 0), Quaternion.Euler(-90, 0, 0));

@@ -101,7 +101,7 @@ public class PyroSpawner : MonoBehaviour
             {
                 isMoveZone = true;
                 // Directions add, so a corner gives a diagonal such as (1, 1).
-                dir += new Vector2(1, 0);
+                dir += Vector2.right;
             }
         }
         else
@@ -109,7 +109,7 @@ public class PyroSpawner : MonoBehaviour
             if (mousePos.x / res.x * 100 <= moveZonePercent_x)
             {
                 isMoveZone = true;
-                dir += new Vector2(-1, 0);
+                dir += Vector2.left;
             }
         }
 
@@ -118,7 +118,7 @@ public class PyroSpawner : MonoBehaviour
             if ((res.y - mousePos.y) / res.y * 100 <= moveZonePercent_y)
             {
                 isMoveZone = true;
-                dir += new Vector2(0, 1);
+                dir += Vector2.up;
             }
         }
         else
@@ -126,7 +126,7 @@ public class PyroSpawner : MonoBehaviour
             if (mousePos.y / res.y * 100 <= moveZonePercent_y)
             {
                 isMoveZone = true;
-                dir += new Vector2(0, -1);
+                dir += Vector2.down;
             }
         }
 

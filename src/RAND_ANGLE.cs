@@ -29,7 +29,7 @@ public class RAND_ANGLE : MonoBehaviour
 
         transform.Rotate(anglex, angley, anglez);
 
-        transform.GetChild(0).eulerAngles = new Vector3(0, 0, 0);
+        transform.GetChild(0).eulerAngles = Vector3.zero;
     }
 
     void Update()

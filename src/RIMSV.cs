@@ -20,7 +20,7 @@ public class RIMSV : MonoBehaviour
 
         transform.Rotate(anglex, 0, anglez);
 
-        transform.GetChild(0).eulerAngles = new Vector3(0, 0, 0);
+        transform.GetChild(0).eulerAngles = Vector3.zero;
     }
 
     void Update()

@@ -38,7 +38,7 @@ public class SMOKE : MonoBehaviour
 
         transform.Rotate(anglex, angley, anglez);
 
-        transform.GetChild(0).eulerAngles = new Vector3(0, 0, 0);
+        transform.GetChild(0).eulerAngles = Vector3.zero;
 
         LifeTime = Random.Range(LifeTimeMin, LifeTimeMax);
     }

@@ -60,7 +60,7 @@ public class korsar : MonoBehaviour
         transform.Rotate(anglex, angley, anglez);
 
         // Keeps the first child level in world space regardless of the random tilt of the body.
-        transform.GetChild(0).eulerAngles = new Vector3(0, 0, 0);
+        transform.GetChild(0).eulerAngles = Vector3.zero;
         // The blast effect is placed at a fixed world point, not at this object's position.
         boomd2 = Instantiate(boomd, new Vector3(0, 0.2f, 0), Quaternion.identity);
     }

@@ -114,7 +114,7 @@ public class rocket : MonoBehaviour
             {
                 // The burst is rotated -90 on x so its axis follows the rocket's flight direction.
                 Instantiate(boom, transform.position, Quaternion.Euler(transform.eulerAngles.x - 90, transform.eulerAngles.y, transform.eulerAngles.z)).Play();
-                Instantiate(smoke, transform.position, Quaternion.Euler(0, 0, 0)).Play();
+                Instantiate(smoke, transform.position, Quaternion.identity).Play();
                 fire2.Stop();
                 // Parks the rocket body out of view below ground instead of destroying it.
                 transform.position = new Vector3(0, -2, 0);
