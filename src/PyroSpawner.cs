@@ -86,7 +86,7 @@ public class PyroSpawner : MonoBehaviour
         {
             return;
         }
-        LayoutScreenZone _newZone = LayoutScreenZone.NoZone;
+        LayoutScreenZone newZone = LayoutScreenZone.NoZone;
         Vector2 dir = Vector2.zero;
 
         // Example: width 1000 and 20 percent gives move zones x <= 200 and x >= 800.
@@ -136,23 +136,23 @@ public class PyroSpawner : MonoBehaviour
         {
             if (_alreadyWasInSpawnZone)
             {
-                _newZone = LayoutScreenZone.MoveZone;
+                newZone = LayoutScreenZone.MoveZone;
             }
             else
             {
-                _newZone = LayoutScreenZone.NoZone;
+                newZone = LayoutScreenZone.NoZone;
             }
         }
         else
         {
             _alreadyWasInSpawnZone = true;
-            _newZone = LayoutScreenZone.SpawnZone;
+            newZone = LayoutScreenZone.SpawnZone;
         }
 
         MoveDirection = dir;
 
         // Direction is updated every call, while the zone only changes on a real transition.
-        UpdateLayoutScreenZone(_newZone);
+        UpdateLayoutScreenZone(newZone);
     }
 
     public Pyrotechnics CreateLayout(Pyrotechnics pref)

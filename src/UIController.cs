@@ -80,27 +80,27 @@ public class UIController : MonoBehaviour
     /// </summary>
     private int GetPyroIdByPosInList(int pos, int count)
     {
-        int c = rows_pyroList * columns_pyroList;
-        int n = count / c;
-        if (count % c != 0)
-            n++;
+        int pageSize = rows_pyroList * columns_pyroList;
+        int pageCount = count / pageSize;
+        if (count % pageSize != 0)
+            pageCount++;
 
         // A last page that is not full keeps the slot order, so every Id up to count gets a slot.
-        if (count % c != 0 && pos > c * (n - 1))
+        if (count % pageSize != 0 && pos > pageSize * (pageCount - 1))
             return pos;
 
-        int n_idx = pos / c;
+        int page_idx = pos / pageSize;
         int pos_idx;
 
-        if (pos > c)
+        if (pos > pageSize)
         {
-            if (pos % c != 0)
-                n_idx++;
-            pos_idx = pos - c * (n_idx - 1);
+            if (pos % pageSize != 0)
+                page_idx++;
+            pos_idx = pos - pageSize * (page_idx - 1);
         }
         else
         {
-            n_idx = 1;
+            page_idx = 1;
             pos_idx = pos;
         }
 
@@ -109,7 +109,7 @@ public class UIController : MonoBehaviour
 
         int idx = px > 1 ? (columns_pyroList * (px - 1) + py) : py;
 
-        return c * (n_idx - 1) + idx;
+        return pageSize * (page_idx - 1) + idx;
     }
 
     /// <summary>

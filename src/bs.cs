@@ -66,7 +66,7 @@ public class bs : MonoBehaviour
     }
     private IEnumerator Zalp_Event()
     {
-        float step2 = -step;
+        float step_x = -step;
         // Both loops include their upper bound, so a size of 4 gives 5 rows of 5 shots each.
         for (int n = 0; n <= z_size; n++)
         {
@@ -81,7 +81,7 @@ public class bs : MonoBehaviour
 
             // Flipping the x start and step on each row makes the rows alternate direction.
             start_x = -start_x;
-            step2 = -step2;
+            step_x = -step_x;
 
             for (int i = 0; i <= x_size; i++)
             {
@@ -107,22 +107,22 @@ public class bs : MonoBehaviour
                     snaradcount = Zaradi.Count - 1;
                 }
 
-                float offset12 = Random.Range(WaitMin, WaitMax); //Жду сколько короч..
+                float shotWait = Random.Range(WaitMin, WaitMax); //Жду сколько короч..
 
-                float x = start_x + i * step2;
+                float x = start_x + i * step_x;
 
-                ParticleSystem clone1 = Instantiate(zalp, gameObject.transform);
-                clone1.transform.localPosition = new Vector3(x, y, z); //Запускаем...    
-                clone1.Play();
+                ParticleSystem zalpClone = Instantiate(zalp, gameObject.transform);
+                zalpClone.transform.localPosition = new Vector3(x, y, z); //Запускаем...    
+                zalpClone.Play();
 
-                ParticleSystem clone2 = Instantiate(snarad, gameObject.transform); //Снаряд
-                clone2.transform.localPosition = new Vector3(x, y, z); //Запуск...
-                clone2.Play();
+                ParticleSystem snaradClone = Instantiate(snarad, gameObject.transform); //Снаряд
+                snaradClone.transform.localPosition = new Vector3(x, y, z); //Запуск...
+                snaradClone.Play();
 
                 shot_audio.clip = ShotSound[Random.Range(0, ShotSound.Count)];  //Эффект выстрела
                 shot_audio.Play();
 
-                yield return new WaitForSeconds(offset12); //Ждаем некоторое время
+                yield return new WaitForSeconds(shotWait); //Ждаем некоторое время
             }
 
             if (End == false)

@@ -66,9 +66,9 @@ public class fitil : MonoBehaviour
             {
                 fire = Instantiate(fit_fire, gameObject.transform);
                 fire.transform.localPosition = new Vector3(0, 0.265f, 0);
-                var f = fire.main;
+                var fireMain = fire.main;
                 // Particle startRotation is in radians, so the inspector degrees are converted.
-                f.startRotation = fireangle * Mathf.Deg2Rad;
+                fireMain.startRotation = fireangle * Mathf.Deg2Rad;
                 smoke = Instantiate(fit_smoke, gameObject.transform);
                 smoke.transform.localPosition = new Vector3(0, 0.3f, 0);
 

@@ -58,11 +58,11 @@ public class rocket : MonoBehaviour
     {
         fire2 = Instantiate(fire, gameObject.transform);
         fire2.transform.localPosition = pos;
-        var f = fire2.main;
-        f.startColor = new ParticleSystem.MinMaxGradient(FIRE_COLOR);
+        var fireMain = fire2.main;
+        fireMain.startColor = new ParticleSystem.MinMaxGradient(FIRE_COLOR);
         // The flame prefab must have a child ParticleSystem; both get the same colour gradient.
-        var f2 = fire2.transform.GetChild(0).GetComponent<ParticleSystem>().main;
-        f2.startColor = new ParticleSystem.MinMaxGradient(FIRE_COLOR);
+        var fireChildMain = fire2.transform.GetChild(0).GetComponent<ParticleSystem>().main;
+        fireChildMain.startColor = new ParticleSystem.MinMaxGradient(FIRE_COLOR);
 
         anglex = Random.Range(-4f, 4f);
         angley = Random.Range(-30f, 30f);
