@@ -44,7 +44,7 @@ public class bs : MonoBehaviour
     private void Start()
     {
         angley = Random.Range(-30f, 30f);
-        transform.Rotate(0, angley, 0);                           //Рандомизация поворотов
+        transform.Rotate(0, angley, 0);                                  //Рандомизация поворотов
         shot_audio = transform.GetChild(1).GetComponent<AudioSource>();  //Запись нужных компонентов в естественном пути
 
     }
